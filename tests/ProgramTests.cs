@@ -36,9 +36,13 @@ public class ProgramTests
         Assert.True(Program.IsMSFS2024);
         Assert.Equal(Dir, Detect());
         Assert.True(Program.IsMSFS2024);
-        using (Process sim = Simulator("FlightSimulator"))
+        Process sim = Simulator("FlightSimulator");
+        try
         {
             Assert.Equal(Path.Combine(Dir, "2020"), Detect("2020", "2024"));
+        }
+        finally
+        {
             sim.Kill();
         }
     }
